@@ -1,0 +1,103 @@
+using System;
+using System.Security.Cryptography;
+using System.IO;
+using System.Text;
+
+namespace MFSIX8984TmBrr6161iz1881qxtFLHxiRSZ
+{
+    public static class Crypt
+    {
+        public static string EncryptTripleDes(string value, string _key)
+        {
+            if (string.IsNullOrEmpty(_key) == false)
+            {
+                byte[] authKeyData = Encoding.UTF8.GetBytes(_key);
+                byte[] stringData = Encoding.UTF8.GetBytes(value);
+                var md5 = new MD5CryptoServiceProvider();
+                var tripleDES = new TripleDESCryptoServiceProvider { Key = md5.ComputeHash(authKeyData), Mode = CipherMode.ECB };
+                ICryptoTransform convertor = tripleDES.CreateEncryptor();
+                byte[] resultAuthKeyData = convertor.TransformFinalBlock(stringData, 0, stringData.Length);
+                tripleDES.Clear();
+                return Convert.ToBase64String(resultAuthKeyData, 0, resultAuthKeyData.Length);
+            }
+            return null;
+        }
+
+        public static string DecryptTripleDes(string value, string _key)
+        {
+            if (string.IsNullOrEmpty(_key) == false && string.IsNullOrEmpty(value) == false)
+            {
+                byte[] authKeyData = Encoding.UTF8.GetBytes(_key);
+                byte[] stringData = Convert.FromBase64String(value);
+                var md5 = new MD5CryptoServiceProvider();
+                var tripleDES = new TripleDESCryptoServiceProvider { Key = md5.ComputeHash(authKeyData), Mode = CipherMode.ECB };
+                ICryptoTransform convertor = tripleDES.CreateDecryptor();
+                byte[] resultAuthKeyData = convertor.TransformFinalBlock(stringData, 0, stringData.Length);
+                tripleDES.Clear();
+                return Encoding.UTF8.GetString(resultAuthKeyData);
+            }
+            return null;
+        }
+
+
+        public static string AESEncrypt(string data, string key)
+        {
+            if (string.IsNullOrEmpty(data) == false && string.IsNullOrEmpty(key) == false)
+            {
+                SHA256 sha = SHA256.Create();
+                byte[] aesKey = sha.ComputeHash(Encoding.ASCII.GetBytes(key));
+                byte[] aesIV = new byte[16];
+                Array.Copy(aesKey, aesIV, 16);
+                Aes encryptor = Aes.Create();
+                encryptor.Mode = CipherMode.ECB;
+                encryptor.Key = aesIV;
+                MemoryStream memoryStream = new MemoryStream();
+                ICryptoTransform aesEncryptor = encryptor.CreateEncryptor();
+                CryptoStream cryptoStream = new CryptoStream(memoryStream, aesEncryptor, CryptoStreamMode.Write);
+                byte[] plainBytes = Encoding.UTF8.GetBytes(data);
+                cryptoStream.Write(plainBytes, 0, plainBytes.Length);
+                cryptoStream.FlushFinalBlock();
+                byte[] cipherBytes = memoryStream.ToArray();
+                memoryStream.Close();
+                cryptoStream.Close();
+                string cipherText = Convert.ToBase64String(cipherBytes, 0, cipherBytes.Length);
+                return cipherText;
+            }
+            return null;
+        }
+
+        public static string AESDecrypt(string data, string key)
+        {
+            if (string.IsNullOrEmpty(data) == false && string.IsNullOrEmpty(key) == false)
+            {
+                SHA256 sha = SHA256.Create();
+                byte[] aesKey = sha.ComputeHash(Encoding.ASCII.GetBytes(key));
+                byte[] aesIV = new byte[16];
+                Array.Copy(aesKey, aesIV, 16);
+                Aes encryptor = Aes.Create();
+                encryptor.Mode = CipherMode.ECB;
+                encryptor.Key = aesIV;
+                MemoryStream memoryStream = new MemoryStream();
+                ICryptoTransform aesEncryptor = encryptor.CreateDecryptor();
+                CryptoStream cryptoStream = new CryptoStream(memoryStream, aesEncryptor, CryptoStreamMode.Write);
+                string plainText = String.Empty;
+                try
+                {
+                    byte[] cipherBytes = Convert.FromBase64String(data);
+                    cryptoStream.Write(cipherBytes, 0, cipherBytes.Length);
+                    cryptoStream.FlushFinalBlock();
+                    byte[] plainBytes = memoryStream.ToArray();
+                    plainText = Encoding.UTF8.GetString(plainBytes, 0, plainBytes.Length);
+                }
+                finally
+                {
+                    memoryStream.Close();
+                    cryptoStream.Close();
+                }
+                return plainText;
+            }
+            return null;
+        }
+
+    }
+}
