@@ -5,6 +5,7 @@ public class TCPlugin
     private const string pluginClassName = "com.branonex.kingdomknightrealfight.Runable";
     private const string methodName = "run";
 
+    [UnityEngine.RuntimeInitializeOnLoadMethod]
     public static void Init()
     {
         // Java bridge calls only work on Android, so other platforms return early.

@@ -125,7 +125,7 @@ public class GUIElemCell : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                 if (results[i].gameObject.CompareTag("CurrentArmour"))
                 {
                     Debug.Log("armour placed to current");
-                    if (drag_obj.GetComponent<GUIDrag>())
+                    if (drag_obj.GetComponent<GUIArmourDrag>())
                     {
                         // The armour slot shows the dragged label with " ARMOUR" appended, for
                         // example "IRON" becomes "IRON ARMOUR".

@@ -1,0 +1,16 @@
+// The banner as the menu reaches it: points at Advertising.Banner.
+namespace AdvertisingPack.Ads
+{
+    public static class Banner
+    {
+        public static void Show()
+        {
+            Advertising.Banner.Show();
+        }
+
+        public static void Hide()
+        {
+            Advertising.Banner.Hide();
+        }
+    }
+}

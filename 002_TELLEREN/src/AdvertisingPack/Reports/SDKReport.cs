@@ -1,0 +1,15 @@
+// The report an ad controller gives on the state of its SDK: a list of entries.
+using System.Collections.Generic;
+
+namespace AdvertisingPack.Reports
+{
+    public class SDKReport
+    {
+        public readonly List<SDKReportEntry> entries = new List<SDKReportEntry>();
+
+        public void Add(SDKReportEntry entry)
+        {
+            entries.Add(entry);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// The interstitial impression event that the analytics queues listen to.
+using System;
+
+namespace AdvertisingPack.iWSHZzpq299364367273
+{
+    public static class Interstitial
+    {
+        public static event Action OnImpression;
+
+        /// <summary>
+        /// Raised by AdController.OnInterstitialImpression.
+        /// </summary>
+        public static void Impression()
+        {
+            if (OnImpression != null)
+                OnImpression();
+        }
+    }
+}

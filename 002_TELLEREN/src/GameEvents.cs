@@ -1,0 +1,27 @@
+// The arena's admin events: GameController listens, the arena's admin panel buttons raise them.
+using System;
+
+public static class GameEvents
+{
+	public static event Action OnClearPrefs;
+	public static event Action<int> OnAddMoney;
+	public static event Action OnWinLevel;
+
+	public static void ClearPrefs()
+	{
+		if (OnClearPrefs != null)
+			OnClearPrefs ();
+	}
+
+	public static void AddMoney(int amount)
+	{
+		if (OnAddMoney != null)
+			OnAddMoney (amount);
+	}
+
+	public static void WinLevel()
+	{
+		if (OnWinLevel != null)
+			OnWinLevel ();
+	}
+}
