@@ -90,8 +90,6 @@ public static class Scene1
         var root = new GameObject("Player");
         var rgp = root.AddComponent<RigidbodyFirstPersonController>();
         rgp.cam = SceneKit.Obj("PlayerCamera", root.transform, Vector3.zero).AddComponent<Camera>();
-        if (rgp.mouseLook == null)
-            rgp.mouseLook = new MouseLook();
 
         var hands = SceneKit.Obj("Hands", rgp.cam.transform, Vector3.zero);
         var hic = hands.AddComponent<HandItemController>();
