@@ -79,6 +79,7 @@ public static class Scene0
         SceneKit.Btn("Reward", menu.transform, "FREE COINS", mc.GetReward, 300, 480);
         Queue(shopBtn.gameObject, ExecuteOn.ButtonClick, Act(ActionType.SwitchMenu, keys: "Shop"), MenuOpen());
         Queue(menu, ExecuteOn.OnEnable, Act(ActionType.SwitchMenu, keys: "MainMenu"), Act(ActionType.DelayFrames, values: "2"), MenuOpen());
+        Queue(shop, ExecuteOn.OnEnable, Act(ActionType.SwitchMenu, keys: "Shop"));
         Queue(shop, ExecuteOn.OnDisable, Act(ActionType.SwitchMenu, keys: "MainMenu"), MenuOpen());
 
         // The shop: the items for sale, the equipped slots, rations and back.
@@ -140,8 +141,9 @@ public static class Scene0
         }
 
         // An interstitial impression runs queue 0 here (TELLEREN_ImpressionCall keeps the first copy).
-        var impression = new GameObject("ImpressionCall", typeof(CallQueueRunner), typeof(TELLEREN_ImpressionCall));
-        Queue(impression, ExecuteOn.Never, Act(ActionType.CallEvent, "Interstitial Shown", "menu;level", "%menu%;%level%"));
+        var impression = new GameObject("ImpressionCall");
+        Queue(impression, ExecuteOn.Never, Act(ActionType.CallEvent, "Interstitial Shown", "menu", "%menu%"));
+        impression.AddComponent<TELLEREN_ImpressionCall>();
     }
 
     static GameObject Popup(string name, Transform canvas)
@@ -213,15 +215,16 @@ public static class Scene0
         return Act(ActionType.CallEvent, "Menu Open", "menu", "%menu%");
     }
 
+    /// <summary>Adds a queue to the object's CallQueueRunner (made on first use, without its default queue).</summary>
     static void Queue(GameObject go, ExecuteOn on, params CallQueueRunner.CallAction[] actions)
     {
         var runner = go.GetComponent<CallQueueRunner>();
         if (!runner)
-            runner = go.AddComponent<CallQueueRunner>();
-        runner.callActionQueues = new List<CallQueueRunner.CallQueue>
         {
-            new CallQueueRunner.CallQueue { executeOn = on, queue = new List<CallQueueRunner.CallAction>(actions) },
-        };
+            runner = go.AddComponent<CallQueueRunner>();
+            runner.callActionQueues.Clear();
+        }
+        runner.callActionQueues.Add(new CallQueueRunner.CallQueue { executeOn = on, queue = new List<CallQueueRunner.CallAction>(actions) });
     }
 
     /// <summary>Sets a field, public or private [SerializeField], as the inspector does.</summary>

@@ -40,9 +40,14 @@ public static class Scene1
         BuildUI(hands, BuildArena(prefabs, hands.rgp.gameObject));
     }
 
-    /// <summary>The SoundManager with one AudioSource per field, named after the field.</summary>
+    /// <summary>
+    /// The SoundManager with one AudioSource per field, named after the field. It is kept across
+    /// scenes, so it is built only when none came along from an earlier scene (as Scene0 does).
+    /// </summary>
     static void BuildSounds()
     {
+        if (Object.FindObjectOfType<SoundManager>())
+            return;
         var sm = new GameObject("SoundManager").AddComponent<SoundManager>();
         foreach (var f in typeof(SoundManager).GetFields())
         {
@@ -206,11 +211,11 @@ public static class Scene1
             bot.prefabHelmAndWeapons = helm;
             return bot;
         }
-        var aggressor = MakeBot("BotAggressor", Bot.Type.aggressor, false, 15);
-        var balance = MakeBot("BotBalance", Bot.Type.balance, false, 12);
-        var defender = MakeBot("BotDefender", Bot.Type.defender, false, 10);
-        var boss = MakeBot("Boss", Bot.Type.aggressor, true, 25);
-        var shieldBoss = MakeBot("ShieldBoss", Bot.Type.defender, true, 20);
+        var aggressor = MakeBot("BotAggressor", Bot.Type.aggressor, false, 20);
+        var balance = MakeBot("BotBalance", Bot.Type.balance, false, 15);
+        var defender = MakeBot("BotDefender", Bot.Type.defender, false, 12);
+        var boss = MakeBot("Boss", Bot.Type.aggressor, true, 30);
+        var shieldBoss = MakeBot("ShieldBoss", Bot.Type.defender, true, 25);
 
         // Spawn points beyond the flee ring, by the gate.
         var spawns = new List<GameObject>();
