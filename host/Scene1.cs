@@ -11,6 +11,11 @@
 //   admin panel (always on):  tap AdminClearPrefs | tap AdminAddMoney | tap AdminWin
 // Texts on `screen`: Rations, Timer, LoseMoney, LoseRations, WinMoney, WinRations and the popups'
 // titles; the HUD bars are HealthBar, StaminaBar and ArmourBar.
+// Other objects: Player / PlayerCamera / Hands with the weapons LeftDagger, RightDagger, LeftSword,
+// RightSword, LeftAxe, RightAxe, Spear, GreatSword and the shields LeftShield, RightShield (shared by
+// the loadouts); HitZone; Arena (GameController, BotController); Gate; Spawn0..2; Canvas
+// (PopupManager) with PopupLoading, PopupGame, PopupPause, PopupLose, PopupRevival, PopupWin and
+// Admin; prefabs BotAggressor, BotBalance, BotDefender, Boss, ShieldBoss, ParticleDeath, HelmAndWeapons.
 //
 // Geometry: the player at the origin faces its target; bots stand on HitZone's melee ring (radius 3,
 // 4 for 2hSpear/2hSword). A player's weapon "Hit" trigger sits 2.2 (3.2 for two-handers) in front of
