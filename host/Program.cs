@@ -79,6 +79,7 @@ public static class Host
             case "swipe":
                 float dx = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
                 Engine.SetAxis("Mouse X", dx);
+                Engine.Step(Frame);
                 var panel = Engine.AllGameObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventTrigger>())
                     .FirstOrDefault(t => t != null && t.triggers.Any(e => e.eventID == EventTriggerType.Drag));
                 if (panel != null)

@@ -77,10 +77,10 @@ public static class Scene0
         var play = SceneKit.Btn("Play", menu.transform, "PLAY", mc.StartGame, -150, 480);
         var shopBtn = SceneKit.Btn("Shop", menu.transform, "SHOP", mc.OnShowShop, -300, 480);
         SceneKit.Btn("Reward", menu.transform, "FREE COINS", mc.GetReward, 300, 480);
-        Queue(shopBtn.gameObject, ExecuteOn.ButtonClick, Act(ActionType.SwitchMenu, keys: "Shop"), MenuOpen());
-        Queue(menu, ExecuteOn.OnEnable, Act(ActionType.SwitchMenu, keys: "MainMenu"), Act(ActionType.DelayFrames, values: "2"), MenuOpen());
-        Queue(shop, ExecuteOn.OnEnable, Act(ActionType.SwitchMenu, keys: "Shop"));
-        Queue(shop, ExecuteOn.OnDisable, Act(ActionType.SwitchMenu, keys: "MainMenu"), MenuOpen());
+        SceneKit.Queue(shopBtn.gameObject, ExecuteOn.ButtonClick, SceneKit.Act(ActionType.SwitchMenu, keys: "Shop"), MenuOpen());
+        SceneKit.Queue(menu, ExecuteOn.OnEnable, SceneKit.Act(ActionType.SwitchMenu, keys: "MainMenu"), SceneKit.Act(ActionType.DelayFrames, values: "2"), MenuOpen());
+        SceneKit.Queue(shop, ExecuteOn.OnEnable, SceneKit.Act(ActionType.SwitchMenu, keys: "Shop"));
+        SceneKit.Queue(shop, ExecuteOn.OnDisable, SceneKit.Act(ActionType.SwitchMenu, keys: "MainMenu"), MenuOpen());
 
         // The shop: the items for sale, the equipped slots, rations and back.
         mc.gUIAllArmour = Row("Armour", shop.transform, 80, Armours, i => armour);
@@ -113,7 +113,7 @@ public static class Scene0
 
         mc.BuyEvent = new TELLEREN_BuyEvtsCaller();
         mc.UpgradeEvent = new TELLEREN_BuyEvtsCaller();
-        Set(mc.UpgradeEvent, "m_callAction", Act(ActionType.CallEvent, "Upgrade"));
+        Set(mc.UpgradeEvent, "m_callAction", SceneKit.Act(ActionType.CallEvent, "Upgrade"));
         Set(mc.UpgradeEvent, "m_valuesTemplate", "%type%; %item%; %level%");
 
         // Shown only while the menu is open (ShowHide): the YouTube button and the admin panel.
@@ -142,7 +142,7 @@ public static class Scene0
 
         // An interstitial impression runs queue 0 here (TELLEREN_ImpressionCall keeps the first copy).
         var impression = new GameObject("ImpressionCall");
-        Queue(impression, ExecuteOn.Never, Act(ActionType.CallEvent, "Interstitial Shown", "menu", "%menu%"));
+        SceneKit.Queue(impression, ExecuteOn.Never, SceneKit.Act(ActionType.CallEvent, "Interstitial Shown", "menu", "%menu%"));
         impression.AddComponent<TELLEREN_ImpressionCall>();
     }
 
@@ -205,26 +205,9 @@ public static class Scene0
         return cell;
     }
 
-    static CallQueueRunner.CallAction Act(ActionType type, string name = "", string keys = "", string values = "")
-    {
-        return new CallQueueRunner.CallAction { aType = type, evtName = name, evtKeys = keys, evtValues = values };
-    }
-
     static CallQueueRunner.CallAction MenuOpen()
     {
-        return Act(ActionType.CallEvent, "Menu Open", "menu", "%menu%");
-    }
-
-    /// <summary>Adds a queue to the object's CallQueueRunner (made on first use, without its default queue).</summary>
-    static void Queue(GameObject go, ExecuteOn on, params CallQueueRunner.CallAction[] actions)
-    {
-        var runner = go.GetComponent<CallQueueRunner>();
-        if (!runner)
-        {
-            runner = go.AddComponent<CallQueueRunner>();
-            runner.callActionQueues.Clear();
-        }
-        runner.callActionQueues.Add(new CallQueueRunner.CallQueue { executeOn = on, queue = new List<CallQueueRunner.CallAction>(actions) });
+        return SceneKit.Act(ActionType.CallEvent, "Menu Open", "menu", "%menu%");
     }
 
     /// <summary>Sets a field, public or private [SerializeField], as the inspector does.</summary>

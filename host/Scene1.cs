@@ -28,6 +28,7 @@ using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using TELLEREN;
 using UnityStandardAssets.Characters.FirstPerson;
 
 public static class Scene1
@@ -277,6 +278,8 @@ public static class Scene1
         Popup("loading", "LOADING");
 
         var game = Popup("game", null).transform;
+        SceneKit.Queue(game.gameObject, CallQueueRunner.ExecuteOn.OnEnable, SceneKit.Act(CallQueueRunner.ActionType.SwitchMenu, keys: "Game"),
+            SceneKit.Act(CallQueueRunner.ActionType.CallEvent, "Level Start", "level", "%level%"));
         var swipe = SceneKit.Picture("Swipe", game, 0, 0, 1000, 600, true).gameObject;
         SceneKit.Trigger(swipe, EventTriggerType.Drag, e => HandItemController.Instance.ChangeView(true));
         var block = SceneKit.Picture("Block", game, -750, -350, 300, 300, true).gameObject;
@@ -303,6 +306,7 @@ public static class Scene1
             ("MenuPause", "MENU", gc.OnMenu));
 
         var lose = Popup("lose", "YOU LOSE");
+        SceneKit.Queue(lose.gameObject, CallQueueRunner.ExecuteOn.OnEnable, SceneKit.Act(CallQueueRunner.ActionType.CallEvent, "Level Lose", "level", "%level%"));
         Results(lose, "Lose");
         Row(lose.transform, 0,
             ("RestartLose", "RESTART", gc.OnRestartLose),

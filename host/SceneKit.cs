@@ -1,6 +1,7 @@
 // Small helpers the host's scene builders share: UI objects, buttons, texts and prefabs made in code.
 using System;
 using System.Collections.Generic;
+using TELLEREN;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -87,5 +88,22 @@ public static class SceneKit
         a.clipLength = length;
         a.loop = loop;
         return a;
+    }
+
+    public static CallQueueRunner.CallAction Act(CallQueueRunner.ActionType type, string name = "", string keys = "", string values = "")
+    {
+        return new CallQueueRunner.CallAction { aType = type, evtName = name, evtKeys = keys, evtValues = values };
+    }
+
+    /// <summary>Adds a queue to the object's CallQueueRunner (made on first use, without its default queue).</summary>
+    public static void Queue(GameObject go, CallQueueRunner.ExecuteOn on, params CallQueueRunner.CallAction[] actions)
+    {
+        var runner = go.GetComponent<CallQueueRunner>();
+        if (!runner)
+        {
+            runner = go.AddComponent<CallQueueRunner>();
+            runner.callActionQueues.Clear();
+        }
+        runner.callActionQueues.Add(new CallQueueRunner.CallQueue { executeOn = on, queue = new List<CallQueueRunner.CallAction>(actions) });
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the engine: Animator and its controller's states, entered on a bool or trigger, with their StateMachineBehaviours.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -44,11 +45,11 @@ namespace UnityEngine
     {
         public float speed = 1f;
         RuntimeAnimatorController controller;
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly HashSet<string> triggers = new HashSet<string>();
-        AnimatorState current;
-        float stateTime;
+        [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        [NonSerialized] readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        [NonSerialized] readonly HashSet<string> triggers = new HashSet<string>();
+        [NonSerialized] AnimatorState current;
+        [NonSerialized] float stateTime;
 
         public RuntimeAnimatorController runtimeAnimatorController
         {

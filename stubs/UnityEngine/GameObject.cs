@@ -203,8 +203,8 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         bool isEnabled = true;
-        internal bool awoken;
-        internal bool started;
+        [NonSerialized] internal bool awoken;
+        [NonSerialized] internal bool started;
 
         public bool enabled
         {

@@ -152,7 +152,7 @@ namespace UnityEngine
 
         static bool Serialized(FieldInfo f, bool all)
         {
-            if (f.IsNotSerialized || f.IsLiteral || f.IsInitOnly && !all)
+            if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsLiteral || f.IsInitOnly && !all)
                 return false;
             if (all || f.IsPublic)
                 return true;

@@ -54,8 +54,8 @@ namespace UnityEngine.AI
         public float stoppingDistance;
         public bool isStopped;
         public Vector3 velocity;
-        bool hasPath;
-        Vector3 target;
+        [System.NonSerialized] bool hasPath;
+        [System.NonSerialized] Vector3 target;
 
         public bool pathPending => false;
         public Vector3 destination => target;

@@ -124,8 +124,8 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public float clipLength = 1f;
-        bool playing;
-        float startedAt;
+        [NonSerialized] bool playing;
+        [NonSerialized] float startedAt;
 
         public void Play()
         {
