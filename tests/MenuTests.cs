@@ -150,29 +150,23 @@ public class MenuTests
         Assert.Contains("popup: menu", play.Do("tap Back", "screen"));
     }
 
-    [Fact]
-    public void PlaySavesTheLoadoutNameAndLoadsTheArena()
-    {
-        using var play = new Play("{\"currentLeftHand\": 2, \"currentRightHand\": 3, \"isBoughtWeapon2\": 1, \"isBoughtWeapon3\": 1}");
-        play.Do("tap Play", "wait 0.1");
-        Assert.Equal("1hLAxeAndShield", PlayerPrefs.GetString("Weapon"));
-        Assert.NotNull(Object.FindObjectOfType<GameController>());
-        Assert.Contains("popup: loading", play.Screen());
-    }
-
     [Theory]
-    [InlineData(-1, 0, "1hRDagger")]
-    [InlineData(1, -1, "1hLSword")]
-    [InlineData(-1, 4, "2hSpear")]
-    [InlineData(-1, 5, "2hSword")]
-    [InlineData(0, 3, "1hLDaggerAndShield")]
-    [InlineData(3, 2, "1hRAxeAndShield")]
-    [InlineData(0, 1, "2hDualDaggerSword")]
-    public void LoadoutNamesFollowTheHands(int left, int right, string name)
+    [InlineData(-1, 0, "1hRDagger", 1)]
+    [InlineData(1, -1, "1hLSword", 1)]
+    [InlineData(-1, 4, "2hSpear", 1)]
+    [InlineData(-1, 5, "2hSword", 1)]
+    [InlineData(0, 3, "1hLDaggerAndShield", 1)]
+    [InlineData(3, 2, "1hRAxeAndShield", 1)]
+    [InlineData(0, 1, "2hDualDaggerSword", 2)]
+    public void LoadoutNamesFollowTheHandsAndArmTheArena(int left, int right, string name, int weapons)
     {
         using var play = new Play($"{{\"currentLeftHand\": {left}, \"currentRightHand\": {right}}}");
-        Object.FindObjectOfType<MenuController>().StartGame();
+        play.Do("tap Play", "wait 0.1");
         Assert.Equal(name, PlayerPrefs.GetString("Weapon"));
+        Assert.Contains("popup: loading", play.Screen());
+        Assert.Equal(weapons, HandItemController.Instance.currentWeapons.Count);
+        Assert.Equal(name.Contains("Shield"), HandItemController.Instance.hasShield);
+        Assert.DoesNotContain("Error", play.All);
     }
 
     [Fact]
