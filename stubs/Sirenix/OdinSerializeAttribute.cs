@@ -1,4 +1,4 @@
-// Stand-in for the inspector library's OdinSerialize attribute: a marker, nothing reads it.
+// Stand-in for the inspector library's OdinSerialize attribute: a marker; Instantiate copies the private fields it marks.
 using System;
 
 namespace Sirenix.Serialization

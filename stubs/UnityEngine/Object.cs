@@ -156,7 +156,7 @@ namespace UnityEngine
                 return false;
             if (all || f.IsPublic)
                 return true;
-            return f.GetCustomAttributes().Any(a => a.GetType().Name == "SerializeField" + "Attribute" || a.GetType().Name == "OdinSerializeAttribute");
+            return f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(Sirenix.Serialization.OdinSerializeAttribute));
         }
 
         internal static void CopyFields(object src, object dst, Type stopAt, Dictionary<object, object> map, bool all)
