@@ -17,7 +17,6 @@
 // puts them: Resizer stretches their x to the 16:9 screen on start.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using AdvertisingPack.Ads;
 using DdmA1852uXi6375TpBYd686LJIBwtZ;
 using TELLEREN;
@@ -100,9 +99,9 @@ public static class Scene0
         {
             int k = i;
             string s = Stats[i], field = s.ToLowerInvariant();
-            Set(mc, field + "Parent", SceneKit.UI(s + "Bar", canvas, 450, 340 - 70 * i, 400, 40));
-            Set(mc, field, new List<GameObject>());
-            Set(mc, "btn" + s, SceneKit.Btn("Upgrade" + s, canvas, "25", () => mc.PowerUp(k), 780, 340 - 70 * i, 120, 50));
+            SceneKit.Set(mc, field + "Parent", SceneKit.UI(s + "Bar", canvas, 450, 340 - 70 * i, 400, 40));
+            SceneKit.Set(mc, field, new List<GameObject>());
+            SceneKit.Set(mc, "btn" + s, SceneKit.Btn("Upgrade" + s, canvas, "25", () => mc.PowerUp(k), 780, 340 - 70 * i, 120, 50));
         }
 
         mc.rationCost = 50;
@@ -113,8 +112,8 @@ public static class Scene0
 
         mc.BuyEvent = new TELLEREN_BuyEvtsCaller();
         mc.UpgradeEvent = new TELLEREN_BuyEvtsCaller();
-        Set(mc.UpgradeEvent, "m_callAction", SceneKit.Act(ActionType.CallEvent, "Upgrade"));
-        Set(mc.UpgradeEvent, "m_valuesTemplate", "%type%; %item%; %level%");
+        SceneKit.Set(mc.UpgradeEvent, "m_callAction", SceneKit.Act(ActionType.CallEvent, "Upgrade"));
+        SceneKit.Set(mc.UpgradeEvent, "m_valuesTemplate", "%type%; %item%; %level%");
 
         // Shown only while the menu is open (ShowHide): the YouTube button and the admin panel.
         var youTube = SceneKit.Btn("YouTube", canvas, "YOUTUBE", null, 800, -480);
@@ -132,13 +131,7 @@ public static class Scene0
         showHide.btn2 = admin.gameObject;
         canvas.gameObject.AddComponent<Resizer>().btn = new[] { play.gameObject, shopBtn.gameObject };
 
-        // Kept across scenes: one SoundManager for the whole run (its Awake keeps it, but never removes a copy).
-        if (!UnityEngine.Object.FindObjectOfType<SoundManager>())
-        {
-            var sm = new GameObject("SoundManager").AddComponent<SoundManager>();
-            foreach (var f in typeof(SoundManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
-                f.SetValue(sm, SceneKit.Sound(sm.transform, f.Name, f.Name.StartsWith("music") ? 60f : 1f, f.Name.StartsWith("music")));
-        }
+        SceneKit.Sounds();
 
         // An interstitial impression runs queue 0 here (TELLEREN_ImpressionCall keeps the first copy).
         var impression = new GameObject("ImpressionCall");
@@ -208,20 +201,5 @@ public static class Scene0
     static CallQueueRunner.CallAction MenuOpen()
     {
         return SceneKit.Act(ActionType.CallEvent, "Menu Open", "menu", "%menu%");
-    }
-
-    /// <summary>Sets a field, public or private [SerializeField], as the inspector does.</summary>
-    static void Set(object target, string field, object value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 }

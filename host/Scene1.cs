@@ -41,28 +41,9 @@ public static class Scene1
     public static void Build()
     {
         var prefabs = SceneKit.PrefabRoot();
-        BuildSounds();
+        SceneKit.Sounds();
         var hands = BuildPlayer();
         BuildUI(hands, BuildArena(prefabs, hands.rgp.gameObject));
-    }
-
-    /// <summary>
-    /// The SoundManager with one AudioSource per field, named after the field. It is kept across
-    /// scenes, so it is built only when none came along from an earlier scene (as Scene0 does).
-    /// </summary>
-    static void BuildSounds()
-    {
-        if (Object.FindObjectOfType<SoundManager>())
-            return;
-        var sm = new GameObject("SoundManager").AddComponent<SoundManager>();
-        foreach (var f in typeof(SoundManager).GetFields())
-        {
-            if (f.FieldType == typeof(AudioSource))
-            {
-                bool loop = f.Name.StartsWith("music") || f.Name == "lowStamina";
-                f.SetValue(sm, SceneKit.Sound(sm.transform, f.Name, loop ? 60f : 0.5f, loop));
-            }
-        }
     }
 
     /// <summary>A weapon with its trail and an inactive trigger named "Hit" reach in front of it.</summary>

@@ -1,6 +1,7 @@
 // Small helpers the host's scene builders share: UI objects, buttons, texts and prefabs made in code.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using TELLEREN;
 using UnityEngine;
 using UnityEngine.Events;
@@ -105,5 +106,36 @@ public static class SceneKit
             runner.callActionQueues.Clear();
         }
         runner.callActionQueues.Add(new CallQueueRunner.CallQueue { executeOn = on, queue = new List<CallQueueRunner.CallAction>(actions) });
+    }
+
+    /// <summary>
+    /// The SoundManager with one AudioSource per field, named after the field (the music and the low-stamina
+    /// sound loop). It is kept across scenes, so it is built only when none came along from an earlier scene.
+    /// </summary>
+    public static void Sounds()
+    {
+        if (UnityEngine.Object.FindObjectOfType<SoundManager>())
+            return;
+        var sm = new GameObject("SoundManager").AddComponent<SoundManager>();
+        foreach (var f in typeof(SoundManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            bool loop = f.Name.StartsWith("music") || f.Name == "lowStamina";
+            f.SetValue(sm, Sound(sm.transform, f.Name, loop ? 60f : 1f, loop));
+        }
+    }
+
+    /// <summary>Sets a field, public or private [SerializeField], as the inspector does.</summary>
+    public static void Set(object target, string field, object value)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
     }
 }

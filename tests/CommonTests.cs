@@ -12,9 +12,6 @@ using Xunit;
 
 public class CommonTests
 {
-    static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-
     [Fact]
     public void TelleRenQueueOnButtonClickSwitchesMenuAndSendsEventWithModuleParams()
     {
@@ -173,11 +170,11 @@ public class CommonTests
         var image = go.AddComponent<Image>();
         var dividers = Enumerable.Range(0, 3).Select(i => new GameObject("D" + i, typeof(RectTransform)).transform as RectTransform).ToArray();
         var bar = go.AddComponent<Bar>();
-        Set(bar, "image", image);
-        Set(bar, "cells", 4);
-        Set(bar, "change_color", true);
-        Set(bar, "colors", new Dictionary<float, Color> { { 0f, Color.red }, { 0.5f, Color.green }, { 1.5f, Color.black } });
-        Set(bar, "dividers", dividers);
+        SceneKit.Set(bar, "image", image);
+        SceneKit.Set(bar, "cells", 4);
+        SceneKit.Set(bar, "change_color", true);
+        SceneKit.Set(bar, "colors", new Dictionary<float, Color> { { 0f, Color.red }, { 0.5f, Color.green }, { 1.5f, Color.black } });
+        SceneKit.Set(bar, "dividers", dividers);
         play.Do("wait 0.04");
         Assert.Equal(new[] { -50f, 0f, 50f }, dividers.Select(d => d.anchoredPosition.x));
         Assert.Contains("1.5 color was deleted in Bar - out of range", play.All);
