@@ -32,7 +32,6 @@ namespace AppodealAds.Unity.Api
         private static bool initialized;
         private static string appKey;
         private static int loaded;
-        private static bool bannerShown;
 
         private static bool tabletBanners;
         private static bool smartBanners = true;
@@ -79,21 +78,21 @@ namespace AppodealAds.Unity.Api
         public static void setInterstitialCallbacks(IInterstitialAdListener listener)
         {
             interstitialListener = listener;
-            if (listener != null && IsLoaded(INTERSTITIAL))
+            if (listener != null && isLoaded(INTERSTITIAL))
                 listener.onInterstitialLoaded(false);
         }
 
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener)
         {
             rewardedVideoListener = listener;
-            if (listener != null && IsLoaded(REWARDED_VIDEO))
+            if (listener != null && isLoaded(REWARDED_VIDEO))
                 listener.onRewardedVideoLoaded();
         }
 
         public static void setBannerCallbacks(IBannerAdListener listener)
         {
             bannerListener = listener;
-            if (listener != null && IsLoaded(BANNER))
+            if (listener != null && isLoaded(BANNER))
                 listener.onBannerLoaded(false);
         }
 
@@ -119,7 +118,7 @@ namespace AppodealAds.Unity.Api
             if (!initialized)
                 return false;
 
-            if ((adTypes & INTERSTITIAL) != 0 && IsLoaded(INTERSTITIAL))
+            if ((adTypes & INTERSTITIAL) != 0 && isLoaded(INTERSTITIAL))
             {
                 loaded &= ~INTERSTITIAL;
                 Engine.Write("ad: interstitial shown");
@@ -132,7 +131,7 @@ namespace AppodealAds.Unity.Api
                 return true;
             }
 
-            if ((adTypes & REWARDED_VIDEO) != 0 && IsLoaded(REWARDED_VIDEO))
+            if ((adTypes & REWARDED_VIDEO) != 0 && isLoaded(REWARDED_VIDEO))
             {
                 loaded &= ~REWARDED_VIDEO;
                 Engine.Write("ad: rewarded video shown");
@@ -146,9 +145,8 @@ namespace AppodealAds.Unity.Api
                 return true;
             }
 
-            if ((adTypes & (BANNER | BANNER_BOTTOM)) != 0 && IsLoaded(BANNER))
+            if ((adTypes & (BANNER | BANNER_BOTTOM)) != 0 && isLoaded(BANNER))
             {
-                bannerShown = true;
                 Engine.Write("ad: banner shown");
                 if (bannerListener != null)
                     bannerListener.onBannerShown();
@@ -166,7 +164,6 @@ namespace AppodealAds.Unity.Api
             if (!initialized || (adTypes & (BANNER | BANNER_BOTTOM)) == 0)
                 return;
 
-            bannerShown = false;
             Engine.Write("ad: banner hidden");
         }
 
@@ -197,11 +194,6 @@ namespace AppodealAds.Unity.Api
             if ((adTypes & BANNER_BOTTOM) != 0)
                 types |= BANNER;
             return types;
-        }
-
-        private static bool IsLoaded(int type)
-        {
-            return (loaded & type) != 0;
         }
 
         // Loads one type at once and tells its listener.
