@@ -270,6 +270,13 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
+        /// <summary>Drops destroyed objects from the registry, so each frame's walks skip them.</summary>
+        static void Prune()
+        {
+            objects.RemoveAll(g => g.destroyed);
+            comps.RemoveAll(c => c.destroyed);
+        }
+
         // ---- scenes ----
 
         internal static void RequestScene(int index)
@@ -282,8 +289,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.Where(g => !g.destroyed && g.transform.parent == null && !kept.Contains(g)).ToList())
                 DestroyNow(go);
-            objects.RemoveAll(g => g.destroyed);
-            comps.RemoveAll(c => c.destroyed);
+            Prune();
             int first = objects.Count;
             building++;
             try
@@ -366,6 +372,8 @@ namespace UnityEngine
                 destroyQueue.Remove(p);
                 DestroyNow(p.Key);
             }
+            if (due.Count > 0)
+                Prune();
             if (sceneRequest.HasValue)
             {
                 int s = sceneRequest.Value;
