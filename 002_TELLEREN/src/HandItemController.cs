@@ -80,8 +80,7 @@ public class HandItemController : SerializedMonoBehaviour {
     void InitBars() {
         var stam = Mathf.Clamp01(stamina / staminaMax);
         var hp = Mathf.Clamp01(health / healthMax);
-        // Zero armourMax gives NaN here, which Clamp01 does not turn into a valid ratio.
-        var arm = Mathf.Clamp01((float)armour / armourMax);
+        var arm = armourMax > 0 ? Mathf.Clamp01((float)armour / armourMax) : 0;
         staminaRect.sizeDelta = new Vector2(stam * maxlengthStamina, staminaRect.rect.height);
         hpRect.sizeDelta = new Vector2(hp * maxlengthHP, hpRect.rect.height);
         armourRect.sizeDelta = new Vector2(arm * maxlengthArmour, hpRect.rect.height);
