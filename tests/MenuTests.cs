@@ -10,7 +10,7 @@ public class MenuTests
     [Fact]
     public void StartUpShowsLoadingThenMenuWithBannerAndSavedData()
     {
-        using var play = new Play("{\"currency\": 300, \"healthBar\": 2, \"ration\": 3, \"isBoughtWeapon1\": 1, \"currentRightHand\": 1, \"currentLeftHand\": -1}", menuWait: false);
+        using var play = new Play("{\"currency\": 300, \"healthBar\": 2, \"ration\": 3, \"isBoughtWeapon1\": 1, \"currentRightHand\": 1, \"currentLeftHand\": -1, \"currentArmour\": 1}", menuWait: false);
         Assert.Contains("popup: loading", play.Screen());
         var screen = play.Do("wait 0.1", "screen");
         Assert.Contains("popup: menu", screen);
@@ -20,6 +20,7 @@ public class MenuTests
         var shop = play.Do("tap Shop", "screen");
         Assert.Contains("Rations: YOU HAVE 3 RATIONS", shop);
         Assert.Contains("RightHandText: SWORD", shop);
+        Assert.Contains("ArmourSlotText: LEATHER ARMOUR", shop);
         Assert.DoesNotContain("BuyWeapon1Text", shop);
     }
 

@@ -207,7 +207,7 @@ public class MenuController : SerializedMonoBehaviour
 		else {
 			// The saved armour index must be in range for gUIAllArmour, or indexing throws.
 			gUIArmour.image.sprite = gUIAllArmour [PlayerPrefs.GetInt ("currentArmour")].image.sprite;
-			gUIArmour.label.text = gUIAllArmour [PlayerPrefs.GetInt ("currentArmour")].label.text;
+			gUIArmour.label.text = gUIAllArmour [PlayerPrefs.GetInt ("currentArmour")].label.text + " ARMOUR";
 			gUIArmour.prefab = gUIAllArmour [PlayerPrefs.GetInt ("currentArmour")].prefab;
 			gUIArmour.isBought = false;
 			gUIArmour.isCurrent = true;
