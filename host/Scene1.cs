@@ -5,8 +5,8 @@
 //                             press Block / release Block   (the block panel)
 //                             swipe DX                       (the Swipe panel: change target)
 //   popup "pause":            tap Resume | tap RestartPause | tap MenuPause
-//   popup "revival":          tap GiveUp
-//   popup "lose":             tap RestartLose | tap MenuLose | tap Shop
+//   popup "revival":          tap GiveUp | tap RestartLose
+//   popup "lose":             tap MenuLose | tap Shop
 //   popup "win":              tap MenuWin
 //   admin panel (always on):  tap AdminClearPrefs | tap AdminAddMoney | tap AdminWin
 // Texts on `screen`: Rations, Timer, LoseMoney, LoseRations, WinMoney, WinRations and the popups'
@@ -290,12 +290,12 @@ public static class Scene1
         SceneKit.Queue(lose.gameObject, CallQueueRunner.ExecuteOn.OnEnable, SceneKit.Act(CallQueueRunner.ActionType.CallEvent, "Level Lose", "level", "%level%"));
         Results(lose, "Lose");
         Row(lose.transform, 0,
-            ("RestartLose", "RESTART", gc.OnRestartLose),
             ("MenuLose", "MENU", gc.OnMenu),
             ("Shop", "SHOP", gc.OnShop));
 
         Row(Popup("revival", "YOU DIED").transform, 0,
-            ("GiveUp", "GIVE UP", () => { PopupManager.Instance.Hide(); gc.OnLose(); }));
+            ("GiveUp", "GIVE UP", () => { PopupManager.Instance.Hide(); gc.OnLose(); }),
+            ("RestartLose", "RESTART", gc.OnRestartLose));
 
         var win = Popup("win", "YOU WIN");
         Results(win, "Win");

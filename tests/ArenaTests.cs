@@ -76,6 +76,7 @@ public class ArenaTests
     public void LightAndHeavyAttacksSpendStaminaAndHitTheTarget()
     {
         using var play = Fight();
+        Assert.Contains("armour 0", play.Screen());
         var target = Bots.bots[Player.idTarget];
         var said = play.Do("tap Attack", "wait 0.1");
         Assert.Contains("sound: lightSlash", said);
@@ -250,7 +251,7 @@ public class ArenaTests
     }
 
     [Fact]
-    public void DeathGiveUpLoseSavesCoinsAndRestartPauseMenuShopCheatWork()
+    public void DeathRestartsOrGivesUpWithTheFightsCoinsPaidOnceAndPauseMenuShopCheatWork()
     {
         using var play = Fight("{\"currency\": 10}");
         GameController.Instance.subCurrency = 5;
@@ -258,14 +259,9 @@ public class ArenaTests
         Player.armour = 0;
         play.Do("wait 6");
         Assert.Contains("popup: revival", play.Screen());
-        var said = play.Do("tap GiveUp", "screen");
-        Assert.Contains("popup: lose", said);
-        Assert.Contains("LoseMoney: 15", said);
-        Assert.Contains("Analytics: Level Lose level=2", said);
-        Assert.Equal(15, PlayerPrefs.GetInt("currency"));
         play.Do("tap RestartLose", "wait 0.1");
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(20, PlayerPrefs.GetInt("currency"));
+        Assert.Equal(15, PlayerPrefs.GetInt("currency"));
         play.Do("wait 3", "tap Pause");
         Assert.Contains("popup: pause", play.Screen());
         Assert.Equal(0f, Time.timeScale);
@@ -278,8 +274,17 @@ public class ArenaTests
         Assert.Contains("popup: menu", play.Screen());
         play.Do("tap Play", "wait 3", "tap Pause", "tap RestartPause", "wait 0.1");
         Assert.Equal(1, Bots.waveLevel);
-        GameController.Instance.OnShop();
-        Assert.Contains("popup: shop", play.Do("wait 0.2", "screen"));
+        play.Do("wait 10");
+        GameController.Instance.subCurrency = 5;
+        Player.health = 0;
+        Player.armour = 0;
+        play.Do("wait 6");
+        var said = play.Do("tap GiveUp", "screen");
+        Assert.Contains("popup: lose", said);
+        Assert.Contains("LoseMoney: 20", said);
+        Assert.Contains("Analytics: Level Lose level=2", said);
+        Assert.Equal(20, PlayerPrefs.GetInt("currency"));
+        Assert.Contains("popup: shop", play.Do("tap Shop", "wait 0.2", "screen"));
     }
 
     [Fact]
