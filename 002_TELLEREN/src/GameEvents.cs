@@ -1,4 +1,3 @@
-// The arena's admin events: GameController listens, the arena's admin panel buttons raise them.
 using System;
 
 public static class GameEvents

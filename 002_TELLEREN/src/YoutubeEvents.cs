@@ -1,4 +1,3 @@
-// The YouTube switch from the dev settings, and the event that tells the YouTube buttons when it is reset.
 using System;
 
 public static class YoutubeEvents

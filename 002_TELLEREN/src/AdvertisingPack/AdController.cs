@@ -1,4 +1,3 @@
-// The base of the ad controllers: what Advertising calls, and the events that the SDK listeners raise.
 using System;
 using AdvertisingPack.Reports;
 

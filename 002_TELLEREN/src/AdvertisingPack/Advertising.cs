@@ -1,4 +1,3 @@
-// The entry point to the ads: makes the Appodeal controller on first use and shows and hides the banner through it.
 namespace AdvertisingPack
 {
     public static class Advertising

@@ -1,4 +1,3 @@
-// The analytics front: the current menu, the module that adds its params, and the events sent as log lines.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// A module that adds its own params to every analytics event.
 using System.Collections.Generic;
 
 namespace AnalyticsPack {

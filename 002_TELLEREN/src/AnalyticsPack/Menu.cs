@@ -1,4 +1,3 @@
-// The screens analytics knows; "%menu%" sends the current one as its number.
 namespace AnalyticsPack {
 	public enum Menu {
 		MainMenu,

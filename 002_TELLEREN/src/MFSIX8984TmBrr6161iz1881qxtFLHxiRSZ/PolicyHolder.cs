@@ -1,4 +1,3 @@
-// The links the game opens, read from Resources/PolicyHolder.json.
 using UnityEngine;
 
 namespace MFSIX8984TmBrr6161iz1881qxtFLHxiRSZ

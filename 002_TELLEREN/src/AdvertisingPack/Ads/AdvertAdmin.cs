@@ -1,4 +1,3 @@
-// The menu's admin panel: clear saved data, add coins, the ad SDK report and the ad controller's test button.
 using System;
 using AdvertisingPack.Reports;
 using UnityEngine;

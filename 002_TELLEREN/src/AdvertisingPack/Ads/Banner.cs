@@ -1,4 +1,3 @@
-// The banner as the menu reaches it: points at Advertising.Banner.
 namespace AdvertisingPack.Ads
 {
     public static class Banner

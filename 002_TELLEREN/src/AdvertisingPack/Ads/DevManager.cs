@@ -1,4 +1,3 @@
-// Loads the dev settings (Resources/DevSettings.json: the reward values, the YouTube switch) a frame after first use and tells the listeners.
 using System;
 using System.Collections;
 using System.Collections.Generic;

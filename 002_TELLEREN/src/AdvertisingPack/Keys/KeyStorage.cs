@@ -1,4 +1,3 @@
-// The ad keys, read from Resources/KeyStorage.json: a list of id/key pairs.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

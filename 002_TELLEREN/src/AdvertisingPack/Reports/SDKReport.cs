@@ -1,4 +1,3 @@
-// The report an ad controller gives on the state of its SDK: a list of entries.
 using System.Collections.Generic;
 
 namespace AdvertisingPack.Reports

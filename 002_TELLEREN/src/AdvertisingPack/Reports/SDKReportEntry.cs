@@ -1,4 +1,3 @@
-// One line of an SDK report: the SDK's name, its status and the text.
 namespace AdvertisingPack.Reports
 {
     public class SDKReportEntry

@@ -1,4 +1,3 @@
-// The status of an SDK report entry.
 namespace AdvertisingPack.Reports
 {
     public enum SDKStatus

@@ -1,4 +1,3 @@
-// The interstitial impression event that the analytics queues listen to.
 using System;
 
 namespace AdvertisingPack.iWSHZzpq299364367273
