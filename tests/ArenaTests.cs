@@ -294,8 +294,12 @@ public class ArenaTests
         play.Do("tap AdminWin");
         Assert.All(Bots.bots, b => Assert.Equal(1f, b.health));
         play.Do("tap AdminAddMoney", "wait 0.1");
-        Assert.True(PlayerPrefs.GetInt("currency") >= 60);
+        int added = PlayerPrefs.GetInt("currency") - 10;
+        Assert.True(added >= 50);
         Assert.Contains("popup: menu", play.Screen());
+        // The next fight adds the same again, not once more for the fight before it.
+        play.Do("tap Play", "wait 3", "tap AdminAddMoney", "wait 0.1");
+        Assert.Equal(10 + 2 * added, PlayerPrefs.GetInt("currency"));
         play.Do("tap Play", "wait 3", "tap AdminClearPrefs", "wait 0.1");
         Assert.False(PlayerPrefs.HasKey("Weapon"));
     }

@@ -20,6 +20,9 @@ public class GameController : MonoBehaviour {
 	private Vector2 originPos;
 	private Color originColor;
 
+	private System.Action clearPrefs, winLevel;
+	private System.Action<int> addMoney;
+
 	/// <summary>
 	/// Lazily finds and caches the scene's controller; Unity's null check repeats the lookup if the
 	/// cached one was destroyed.
@@ -41,19 +44,19 @@ public class GameController : MonoBehaviour {
 		// A delegate, so each read returns the current wave level, not the one at start.
 		TELLEREN.TELLEREN_Core.AutoVariables["level"] = delegate () { return BotController.Instance.waveLevel.ToString(); };
 
-		GameEvents.OnClearPrefs += () => {
+		GameEvents.OnClearPrefs += clearPrefs = () => {
 			PlayerPrefs.DeleteAll();
 			Application.LoadLevel(0);
 		};
 
 		// Adds 50 to the saved currency and reloads scene 0; the argument is ignored.
-		GameEvents.OnAddMoney += (obj) => {
+		GameEvents.OnAddMoney += addMoney = (obj) => {
 			int num = 50 + PlayerPrefs.GetInt("currency");
 			PlayerPrefs.SetInt("currency", num);
 			Application.LoadLevel(0);
 		};
 
-		GameEvents.OnWinLevel += () => {
+		GameEvents.OnWinLevel += winLevel = () => {
 			for(int i = 0; i < BotController.Instance.bots.Count; i++) {
 				BotController.Instance.bots[i].health = 1;
 			}
@@ -74,6 +77,14 @@ public class GameController : MonoBehaviour {
 
 		SoundManager.Instance.musicMenu.Stop ();
 		SoundManager.Instance.musicGame.Play ();
+	}
+
+	// Each load's Start subscribes again, so the handlers leave with this scene.
+	void OnDestroy()
+	{
+		GameEvents.OnClearPrefs -= clearPrefs;
+		GameEvents.OnAddMoney -= addMoney;
+		GameEvents.OnWinLevel -= winLevel;
 	}
 	public void Eat()
 	{
