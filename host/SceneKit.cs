@@ -110,12 +110,10 @@ public static class SceneKit
 
     /// <summary>
     /// The SoundManager with one AudioSource per field, named after the field (the music and the low-stamina
-    /// sound loop). It is kept across scenes, so it is built only when none came along from an earlier scene.
+    /// sound loop). Each scene holds one; the SoundManager kept from an earlier scene outlives it.
     /// </summary>
     public static void Sounds()
     {
-        if (UnityEngine.Object.FindObjectOfType<SoundManager>())
-            return;
         var sm = new GameObject("SoundManager").AddComponent<SoundManager>();
         foreach (var f in typeof(SoundManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
         {

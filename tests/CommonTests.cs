@@ -158,6 +158,7 @@ public class CommonTests
         var sounds = SoundManager.Instance;
         play.Do("tap Play", "wait 0.1");
         Assert.True(sounds);
+        Assert.Single(Object.FindObjectsOfType<SoundManager>());
         Assert.Contains("sound: musicGame", play.All);
     }
 

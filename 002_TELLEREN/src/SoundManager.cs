@@ -31,6 +31,12 @@ public class SoundManager : MonoBehaviour
 
     public void Awake()
     {
+        // The copy in a scene loaded again goes, so one SoundManager lives across loads.
+        if (Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         DontDestroyOnLoad(gameObject);
     }
 }
