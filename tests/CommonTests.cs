@@ -221,6 +221,11 @@ public class CommonTests
         Assert.Equal(1, triggers);
         Assert.False(timer.go_timer);
         Assert.Equal("00:00", timer.ToString());
+        // A start of zero on the stopped timer ends it at once.
+        timer.CallbackTimeEnd(() => ends++);
+        timer.StartTimer(0);
+        Assert.Equal(2, ends);
+        Assert.False(timer.go_timer);
     }
 
     [Fact]

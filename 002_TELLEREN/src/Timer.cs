@@ -135,11 +135,12 @@ public class Timer : MonoBehaviour
             // Runs only on a fresh start, before the time is set. A start_time of 0 or less ends
             // the timer at once.
             onTimeStart?.Invoke();
+            // Taken before the end logic can clear the queue.
+            current_portion = portions.Dequeue();
             current_time = start_time;
             current_time_float = start_time;
-            current_portion = portions.Dequeue();
             time_trigger = current_portion;
-            go_timer = true;
+            go_timer = current_time > 0;
         }
     }
 
