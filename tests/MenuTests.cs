@@ -117,6 +117,9 @@ public class MenuTests
         Assert.Contains("ArmourSlotText: PLATE ARMOUR", said);
         Assert.Equal(2, PlayerPrefs.GetInt("currentArmour"));
         Assert.Empty(Object.FindObjectsOfType<GUIDrag>());
+        // The left mouse button (pointer -1) starts a drag as the first touch does.
+        GameObject.Find("WeaponCell1").GetComponent<GUIElemCell>().OnBeginDrag(new UnityEngine.EventSystems.PointerEventData { pointerId = -1 });
+        Assert.Single(Object.FindObjectsOfType<GUIDrag>());
     }
 
     [Fact]

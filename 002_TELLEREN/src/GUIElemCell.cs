@@ -59,9 +59,9 @@ public class GUIElemCell : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
     /// </summary>
     public void OnBeginDrag(PointerEventData eventData)
     {
-        // Only pointer 0 (the left mouse button or the first touch) starts a drag, so other
+        // Only the first touch (0) or the left mouse button (-1) starts a drag, so other
         // buttons and extra fingers are ignored.
-        if (eventData.pointerId != 0)
+        if (eventData.pointerId != 0 && eventData.pointerId != -1)
         {
             return;
         }
@@ -102,7 +102,7 @@ public class GUIElemCell : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
         // Without a ghost (item not bought, or the drag was refused above) there is nothing to
         // move.
         if (!drag_obj) { return; }
-        if (eventData.pointerId != 0)
+        if (eventData.pointerId != 0 && eventData.pointerId != -1)
         {
             return;
         }
