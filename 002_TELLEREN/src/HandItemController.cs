@@ -83,7 +83,7 @@ public class HandItemController : SerializedMonoBehaviour {
         var arm = armourMax > 0 ? Mathf.Clamp01((float)armour / armourMax) : 0;
         staminaRect.sizeDelta = new Vector2(stam * maxlengthStamina, staminaRect.rect.height);
         hpRect.sizeDelta = new Vector2(hp * maxlengthHP, hpRect.rect.height);
-        armourRect.sizeDelta = new Vector2(arm * maxlengthArmour, hpRect.rect.height);
+        armourRect.sizeDelta = new Vector2(arm * maxlengthArmour, armourRect.rect.height);
 		// Low-stamina sound grows louder as stamina falls; full stamina gives volume 0.
 		SoundManager.Instance.lowStamina.volume = 1-stam;
     }
@@ -320,7 +320,7 @@ public class HandItemController : SerializedMonoBehaviour {
     /// </summary>
     public void ChangeView(bool need) {
         if (rgp.mouseLook.lockRotation) {
-            if (need && canChangeCam) {
+            if (need && canChangeCam && BotController.Instance.bots.Count > 0) {
                 canChangeCam = false;
                 isTweeningCam = true;
                 // Mathf.Sign returns 1 for zero, so no input still steps forward.

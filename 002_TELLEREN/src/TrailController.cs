@@ -7,12 +7,13 @@ using UnityEngine;
 public class TrailController : StateMachineBehaviour
 {
     /// <summary>
-    /// One field for all weapons, so exit sees only the last weapon's crit roll.
+    /// One field for all weapons, set when any of them crits, so exit switches every trail off.
     /// </summary>
     private bool needToSwitchOff;
 
     override public void OnStateEnter(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
     {
+        needToSwitchOff = false;
         if (HandItemController.Instance.currentWeapons.Count > 0)
         {
             for (int i = 0; i < HandItemController.Instance.currentWeapons.Count; i++)
@@ -20,9 +21,9 @@ public class TrailController : StateMachineBehaviour
                 // Stamina is charged once per weapon in hand.
                 HandItemController.Instance.stamina -= HandItemController.Instance.stamiaDecreaseAttack;
                 HandItemController.Instance.currentWeapons[i].HitTrigger.SetActive(true);
-                needToSwitchOff = HandItemController.Instance.GetChanceToCrit();
-                if (needToSwitchOff)
+                if (HandItemController.Instance.GetChanceToCrit())
                 {
+                    needToSwitchOff = true;
                     // Crit damage is truncated to int; for example, base 15 with critMult 1.5
                     // gives 22.
                     HandItemController.Instance.currentWeapons[i].damageLight = (int)((float)HandItemController.Instance.currentWeapons[i].baseDamageLight * HandItemController.Instance.critMult);
