@@ -18,7 +18,7 @@
 using System;
 using System.Collections.Generic;
 using AdvertisingPack.Ads;
-using DdmA1852uXi6375TpBYd686LJIBwtZ;
+using UIHelpers;
 using TELLEREN;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using AdvertisingPack;
 using AppodealAds.Unity.Api;
-using MFSIX8984TmBrr6161iz1881qxtFLHxiRSZ;
+using Utils;
 using TELLEREN;
 using UnityEngine;
 using UnityEngine.UI;
@@ -147,7 +147,7 @@ public class CommonTests
     public void ShowHideFollowsTheMenuAndSoundManagerOutlivesTheScene()
     {
         using var play = new Play();
-        var showHide = Object.FindObjectOfType<DdmA1852uXi6375TpBYd686LJIBwtZ.ShowHide>();
+        var showHide = Object.FindObjectOfType<UIHelpers.ShowHide>();
         Assert.True(showHide.btn1.activeSelf);
         showHide.menu[0].SetActive(false);
         play.Do("wait 0.02");

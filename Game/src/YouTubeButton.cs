@@ -20,7 +20,7 @@ public class YouTubeButton : MonoBehaviour
 
     public void OpenUrlYouTube()
     {
-        Application.OpenURL(MFSIX8984TmBrr6161iz1881qxtFLHxiRSZ.PolicyHolder.Struct.youtube);
+        Application.OpenURL(Utils.PolicyHolder.Struct.youtube);
     }
 
     void OnDestroy()

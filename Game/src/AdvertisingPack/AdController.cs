@@ -44,7 +44,7 @@ namespace AdvertisingPack
             if (InterstitialImpression != null)
                 InterstitialImpression();
 
-            iWSHZzpq299364367273.Interstitial.Impression();
+            Events.Interstitial.Impression();
         }
 
         public void OnInterstitialFinished()

@@ -26,7 +26,7 @@ namespace TELLEREN {
 			var telleren = GetComponent<CallQueueRunner> ();
 
 			// Every interstitial impression runs queue 0 of this object's CallQueueRunner.
-			AdvertisingPack.iWSHZzpq299364367273.Interstitial.OnImpression += () => telleren.ExecuteActionQueue (0);
+			AdvertisingPack.Events.Interstitial.OnImpression += () => telleren.ExecuteActionQueue (0);
 		}
 	}
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace AdvertisingPack.iWSHZzpq299364367273
+namespace AdvertisingPack.Events
 {
     public static class Interstitial
     {

@@ -3,7 +3,7 @@ using System.Security.Cryptography;
 using System.IO;
 using System.Text;
 
-namespace MFSIX8984TmBrr6161iz1881qxtFLHxiRSZ
+namespace Utils
 {
     public static class Crypt
     {

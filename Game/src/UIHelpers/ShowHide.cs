@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace DdmA1852uXi6375TpBYd686LJIBwtZ
+namespace UIHelpers
 {
     /// <summary>
     /// Shows both buttons while at least one listed menu panel is active and hides them otherwise.

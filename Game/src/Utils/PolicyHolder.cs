@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace MFSIX8984TmBrr6161iz1881qxtFLHxiRSZ
+namespace Utils
 {
     public class PolicyHolder : ScriptableObject
     {
