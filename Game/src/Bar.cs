@@ -42,10 +42,10 @@ public class Bar : SerializedMonoBehaviour
 
 			// Spaces n dividers evenly across n+1 segments. Three dividers on a 200 wide bar sit
 			// 50, 100 and 150 from the left edge.
-			float dividerWigth = rect.size.x/(dividers.Length + 1);
+			float dividerWidth = rect.size.x/(dividers.Length + 1);
 			for (int i = 0; i < dividers.Length; i++)
 			{
-				dividers[i].anchoredPosition = new Vector2 (rect.xMin + (i + 1) * dividerWigth, dividers[i].anchoredPosition.y);
+				dividers[i].anchoredPosition = new Vector2 (rect.xMin + (i + 1) * dividerWidth, dividers[i].anchoredPosition.y);
 			}		
 		}
 

@@ -59,22 +59,22 @@ public class BotController : SerializedMonoBehaviour
                 {
                     int id = Random.Range(0, simpleWave[waveLevel % 4].enemies.Count);
 
-                    GameObject temp = Instantiate(simpleWave[waveLevel % 4].enemies[id].gameObject, simpleWave[waveLevel % 4].dummies[i].transform);
-                    temp.transform.parent = simpleWave[waveLevel % 4].dummies[i].transform;
-                    temp.transform.localPosition = Vector3.zero;
-                    temp.transform.localEulerAngles = Vector3.zero;
-                    if (!bots.Contains(temp.GetComponent<Bot>()))
-                        bots.Add(temp.GetComponent<Bot>());
+                    GameObject bot = Instantiate(simpleWave[waveLevel % 4].enemies[id].gameObject, simpleWave[waveLevel % 4].dummies[i].transform);
+                    bot.transform.parent = simpleWave[waveLevel % 4].dummies[i].transform;
+                    bot.transform.localPosition = Vector3.zero;
+                    bot.transform.localEulerAngles = Vector3.zero;
+                    if (!bots.Contains(bot.GetComponent<Bot>()))
+                        bots.Add(bot.GetComponent<Bot>());
 
                     // One index addresses both slot lists, so they must stay the same length and
                     // be aligned.
-                    int a = HitZone.Instance.SetClosestAvaible(simpleWave[waveLevel % 4].dummies[i].transform.position);
+                    int slot = HitZone.Instance.GetClosestAvaible(simpleWave[waveLevel % 4].dummies[i].transform.position);
 
-                    temp.GetComponent<Bot>().id = a;
-                    temp.GetComponent<Bot>().currentPointMelee = HitZone.Instance.listToFollowMelee[a].tr;
-                    temp.GetComponent<Bot>().currentPointFlee = HitZone.Instance.listToFollowFlee[a].tr;
-                    HitZone.Instance.listToFollowMelee[a].isAvaible = false;
-                    HitZone.Instance.listToFollowFlee[a].isAvaible = false;
+                    bot.GetComponent<Bot>().id = slot;
+                    bot.GetComponent<Bot>().currentPointMelee = HitZone.Instance.listToFollowMelee[slot].tr;
+                    bot.GetComponent<Bot>().currentPointFlee = HitZone.Instance.listToFollowFlee[slot].tr;
+                    HitZone.Instance.listToFollowMelee[slot].isAvaible = false;
+                    HitZone.Instance.listToFollowFlee[slot].isAvaible = false;
 
                 }
             }
@@ -85,20 +85,20 @@ public class BotController : SerializedMonoBehaviour
                 for (int i = 0; i < bossWave[waveLevel / 4 - 1].enemies.Count; i++)
                 {
 
-                    GameObject temp = Instantiate(bossWave[waveLevel / 4 - 1].enemies[i].gameObject, bossWave[waveLevel / 4 - 1].dummies[i].transform);
-                    temp.transform.parent = bossWave[waveLevel / 4 - 1].dummies[i].transform;
-                    temp.transform.localPosition = Vector3.zero;
-                    temp.transform.localEulerAngles = Vector3.zero;
-                    if (!bots.Contains(temp.GetComponent<Bot>()))
-                        bots.Add(temp.GetComponent<Bot>());
+                    GameObject bot = Instantiate(bossWave[waveLevel / 4 - 1].enemies[i].gameObject, bossWave[waveLevel / 4 - 1].dummies[i].transform);
+                    bot.transform.parent = bossWave[waveLevel / 4 - 1].dummies[i].transform;
+                    bot.transform.localPosition = Vector3.zero;
+                    bot.transform.localEulerAngles = Vector3.zero;
+                    if (!bots.Contains(bot.GetComponent<Bot>()))
+                        bots.Add(bot.GetComponent<Bot>());
 
-                    int a = HitZone.Instance.SetClosestAvaible(bossWave[waveLevel / 4 - 1].dummies[i].transform.position);
+                    int slot = HitZone.Instance.GetClosestAvaible(bossWave[waveLevel / 4 - 1].dummies[i].transform.position);
 
-                    temp.GetComponent<Bot>().id = a;
-                    temp.GetComponent<Bot>().currentPointMelee = HitZone.Instance.listToFollowMelee[a].tr;
-                    temp.GetComponent<Bot>().currentPointFlee = HitZone.Instance.listToFollowFlee[a].tr;
-                    HitZone.Instance.listToFollowMelee[a].isAvaible = false;
-                    HitZone.Instance.listToFollowFlee[a].isAvaible = false;
+                    bot.GetComponent<Bot>().id = slot;
+                    bot.GetComponent<Bot>().currentPointMelee = HitZone.Instance.listToFollowMelee[slot].tr;
+                    bot.GetComponent<Bot>().currentPointFlee = HitZone.Instance.listToFollowFlee[slot].tr;
+                    HitZone.Instance.listToFollowMelee[slot].isAvaible = false;
+                    HitZone.Instance.listToFollowFlee[slot].isAvaible = false;
 
                 }
 

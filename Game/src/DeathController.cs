@@ -7,15 +7,15 @@ public class DeathController : StateMachineBehaviour
 
     public override void OnStateExit(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
     {
-        var asd = Instantiate(animator.GetComponentInParent<Bot>().prefabParticleDeath, animator.gameObject.transform);
-        asd.transform.localPosition = Vector3.zero;
-        asd.transform.parent = null;
-        Destroy(asd, 5);
+        var particleDeath = Instantiate(animator.GetComponentInParent<Bot>().prefabParticleDeath, animator.gameObject.transform);
+        particleDeath.transform.localPosition = Vector3.zero;
+        particleDeath.transform.parent = null;
+        Destroy(particleDeath, 5);
 
-        var dsa = Instantiate(animator.GetComponentInParent<Bot>().prefabHelmAndWeapons, animator.gameObject.transform);
-        dsa.transform.localPosition = Vector3.zero + Vector3.up * 2;
-        dsa.transform.parent = null;
-        Destroy(dsa, 5);
+        var helmAndWeapons = Instantiate(animator.GetComponentInParent<Bot>().prefabHelmAndWeapons, animator.gameObject.transform);
+        helmAndWeapons.transform.localPosition = Vector3.zero + Vector3.up * 2;
+        helmAndWeapons.transform.parent = null;
+        Destroy(helmAndWeapons, 5);
 
         if (animator.GetComponentInParent<Bot>().isBoss)
         {

@@ -226,7 +226,7 @@ public class GameController : MonoBehaviour {
 	{
 		timerTxt.gameObject.SetActive(true);
 		
-		var postJoke = DOTween.Sequence();
+		var sequence = DOTween.Sequence();
 
 		// Runs seconds + 1 steps of one second each (0.8 + 0.2 s). With seconds = 3 the text shows
 		// the wave heading, then 2, 1, 0.
@@ -235,7 +235,7 @@ public class GameController : MonoBehaviour {
 			// Gives each callback its own count instead of the loop variable's final value.
 			int s = count;
 
-			postJoke.AppendCallback(()=> 
+			sequence.AppendCallback(()=> 
 			{
 				timerTxt.color = new Color(originColor.r, originColor.g, originColor.b, 0);
 	            // Unscaled time keeps the blink running while timeScale is 0.
@@ -246,7 +246,7 @@ public class GameController : MonoBehaviour {
 			.Append(timerTxt.rectTransform.DOAnchorPosX(originPos.x - 100f, 0.2f, false));
 		}
 
-		postJoke.AppendCallback(()=>
+		sequence.AppendCallback(()=>
 		{
 			timerTxt.gameObject.SetActive(false);
 
@@ -268,9 +268,9 @@ public class GameController : MonoBehaviour {
 		timerTxt.text = BotController.Instance.waveLevel == 25 ? "LAST WAVE CLEARED" : "WAVE " + (BotController.Instance.waveLevel - 1) + " CLEARED";
 		PlayerPrefs.SetInt("Wave", BotController.Instance.waveLevel);
 
-		var postJoke = DOTween.Sequence();
+		var sequence = DOTween.Sequence();
 
-		postJoke.Append(timerTxt.DOFade(originColor.a, 3f).SetLoops(2, LoopType.Yoyo).SetUpdate(true))
+		sequence.Append(timerTxt.DOFade(originColor.a, 3f).SetLoops(2, LoopType.Yoyo).SetUpdate(true))
 				.AppendCallback(()=> 
 				{
 					if(BotController.Instance.waveLevel == 25)

@@ -43,41 +43,41 @@ public class HitZone : SerializedMonoBehaviour {
             radiusMelee = 3;
         }
         radiusFlee = 2 * radiusMelee;
-        GameObject temp = new GameObject();
-        temp.transform.parent = gameObject.transform;
-        temp.transform.localPosition = Vector3.zero;
-        temp.name = "MeleePoints";
+        GameObject meleePoints = new GameObject();
+        meleePoints.transform.parent = gameObject.transform;
+        meleePoints.transform.localPosition = Vector3.zero;
+        meleePoints.name = "MeleePoints";
 
         HitZoneDummy dummy = new HitZoneDummy();
         for (int i=0; i<meleeNum; i++) {
-            var tempObj = new GameObject();
-            tempObj.transform.parent = temp.transform;
-            tempObj.name = i.ToString();
+            var point = new GameObject();
+            point.transform.parent = meleePoints.transform;
+            point.name = i.ToString();
             // Points are spaced evenly; e.g. meleeNum 8 puts one every 45 degrees, with point 0 on
             // local +X.
-            tempObj.transform.localPosition = new Vector3(Mathf.Cos(2 * Mathf.PI * i / meleeNum)*radiusMelee, 0,
+            point.transform.localPosition = new Vector3(Mathf.Cos(2 * Mathf.PI * i / meleeNum)*radiusMelee, 0,
                Mathf.Sin(2 * Mathf.PI * i / meleeNum)*radiusMelee);
             // Each point faces the player so enemies standing there look inward.
-            tempObj.transform.LookAt(player.transform);
+            point.transform.LookAt(player.transform);
             dummy = new HitZoneDummy();
-            dummy.tr = tempObj.transform;
+            dummy.tr = point.transform;
             dummy.isAvaible = true;
             listToFollowMelee.Add(dummy);
         }
 
-        GameObject temp2 = new GameObject();
-        temp2.transform.parent = gameObject.transform;
-        temp2.transform.localPosition = Vector3.zero;
-        temp2.name = "FleePoints";
+        GameObject fleePoints = new GameObject();
+        fleePoints.transform.parent = gameObject.transform;
+        fleePoints.transform.localPosition = Vector3.zero;
+        fleePoints.name = "FleePoints";
         for (int i = 0; i < fleeNum; i++) {
-            var tempObj = new GameObject();
-            tempObj.transform.parent = temp2.transform;
-            tempObj.name = i.ToString();
-            tempObj.transform.localPosition = new Vector3(Mathf.Cos(2 * Mathf.PI * i / fleeNum) * radiusFlee, 0,
+            var point = new GameObject();
+            point.transform.parent = fleePoints.transform;
+            point.name = i.ToString();
+            point.transform.localPosition = new Vector3(Mathf.Cos(2 * Mathf.PI * i / fleeNum) * radiusFlee, 0,
                Mathf.Sin(2 * Mathf.PI * i / fleeNum) * radiusFlee);
-            tempObj.transform.LookAt(player.transform);
+            point.transform.LookAt(player.transform);
             dummy = new HitZoneDummy();
-            dummy.tr = tempObj.transform;
+            dummy.tr = point.transform;
             dummy.isAvaible = true;
             listToFollowFlee.Add(dummy);
         }
@@ -94,7 +94,7 @@ public class HitZone : SerializedMonoBehaviour {
     /// Returns the index of the nearest available flee point, or -1 when none is free or the list
     /// is empty.
     /// </summary>
-    public int SetClosestAvaible(Vector3 pos) {
+    public int GetClosestAvaible(Vector3 pos) {
         List<float> distancelist = new List<float>();
         for (int i=0; i<listToFollowFlee.Count; i++) {
             distancelist.Add(Vector3.Distance(pos, listToFollowFlee[i].tr.position));

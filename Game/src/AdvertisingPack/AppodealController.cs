@@ -87,16 +87,16 @@ namespace AdvertisingPack
                 var mJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 var currentActivity = mJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
 
-                var displayMetricsClass = new AndroidJavaObject("android.util.DisplayMetrics");
+                var displayMetrics = new AndroidJavaObject("android.util.DisplayMetrics");
 
                 currentActivity.Call<AndroidJavaObject>("getWindowManager")
                     .Call<AndroidJavaObject>("getDefaultDisplay")
-                    .Call("getMetrics", displayMetricsClass);
+                    .Call("getMetrics", displayMetrics);
 
                 // Uses the separate horizontal and vertical densities reported by Android
                 // DisplayMetrics, which can differ from the single Screen.dpi value.
-                physicalWidthInches = Screen.width / displayMetricsClass.Get<float>("xdpi");
-                physicalHeightInches = Screen.height / displayMetricsClass.Get<float>("ydpi");
+                physicalWidthInches = Screen.width / displayMetrics.Get<float>("xdpi");
+                physicalHeightInches = Screen.height / displayMetrics.Get<float>("ydpi");
             }
             catch (Exception)
             {

@@ -77,13 +77,13 @@ namespace TELLEREN
 
 				// Events found in a connected module pair values with that event's Keys. Otherwise
 				// evtKeys are used as written.
-				var fkuevt = TELLEREN_Core.EventByName (evtName);
+				var moduleEvent = TELLEREN_Core.EventByName (evtName);
 				var preparedValuesArr = PrepareValues (evtValues).Split (';');
 
-				if (fkuevt == null)
+				if (moduleEvent == null)
 					TELLEREN_Event.Call (evtName, evtKeys.Split (';'), preparedValuesArr);
 				else 
-					fkuevt.Call (preparedValuesArr);
+					moduleEvent.Call (preparedValuesArr);
 			}
 		}
 

@@ -71,10 +71,10 @@ namespace TELLEREN {
 
 					// The first connected module implementing IExtEvent becomes Analytics'
 					// extEvent, and only in play mode.
-					var prog = _instance.connectedModules.FirstOrDefault (x => x is IExtEvent) as IExtEvent;
-					if (prog != null)
+					var extEvent = _instance.connectedModules.FirstOrDefault (x => x is IExtEvent) as IExtEvent;
+					if (extEvent != null)
 						if (Application.isPlaying)
-							Analytics.Instance.extEvent = prog;
+							Analytics.Instance.extEvent = extEvent;
 				}
 
 				return _instance;

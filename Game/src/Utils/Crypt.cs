@@ -11,14 +11,14 @@ namespace Utils
         {
             if (string.IsNullOrEmpty(_key) == false)
             {
-                byte[] authKeyData = Encoding.UTF8.GetBytes(_key);
+                byte[] keyData = Encoding.UTF8.GetBytes(_key);
                 byte[] stringData = Encoding.UTF8.GetBytes(value);
                 var md5 = new MD5CryptoServiceProvider();
-                var tripleDES = new TripleDESCryptoServiceProvider { Key = md5.ComputeHash(authKeyData), Mode = CipherMode.ECB };
+                var tripleDES = new TripleDESCryptoServiceProvider { Key = md5.ComputeHash(keyData), Mode = CipherMode.ECB };
                 ICryptoTransform convertor = tripleDES.CreateEncryptor();
-                byte[] resultAuthKeyData = convertor.TransformFinalBlock(stringData, 0, stringData.Length);
+                byte[] resultData = convertor.TransformFinalBlock(stringData, 0, stringData.Length);
                 tripleDES.Clear();
-                return Convert.ToBase64String(resultAuthKeyData, 0, resultAuthKeyData.Length);
+                return Convert.ToBase64String(resultData, 0, resultData.Length);
             }
             return null;
         }
@@ -27,14 +27,14 @@ namespace Utils
         {
             if (string.IsNullOrEmpty(_key) == false && string.IsNullOrEmpty(value) == false)
             {
-                byte[] authKeyData = Encoding.UTF8.GetBytes(_key);
+                byte[] keyData = Encoding.UTF8.GetBytes(_key);
                 byte[] stringData = Convert.FromBase64String(value);
                 var md5 = new MD5CryptoServiceProvider();
-                var tripleDES = new TripleDESCryptoServiceProvider { Key = md5.ComputeHash(authKeyData), Mode = CipherMode.ECB };
+                var tripleDES = new TripleDESCryptoServiceProvider { Key = md5.ComputeHash(keyData), Mode = CipherMode.ECB };
                 ICryptoTransform convertor = tripleDES.CreateDecryptor();
-                byte[] resultAuthKeyData = convertor.TransformFinalBlock(stringData, 0, stringData.Length);
+                byte[] resultData = convertor.TransformFinalBlock(stringData, 0, stringData.Length);
                 tripleDES.Clear();
-                return Encoding.UTF8.GetString(resultAuthKeyData);
+                return Encoding.UTF8.GetString(resultData);
             }
             return null;
         }
@@ -45,14 +45,14 @@ namespace Utils
             if (string.IsNullOrEmpty(data) == false && string.IsNullOrEmpty(key) == false)
             {
                 SHA256 sha = SHA256.Create();
-                byte[] aesKey = sha.ComputeHash(Encoding.ASCII.GetBytes(key));
-                byte[] aesIV = new byte[16];
-                Array.Copy(aesKey, aesIV, 16);
-                Aes encryptor = Aes.Create();
-                encryptor.Mode = CipherMode.ECB;
-                encryptor.Key = aesIV;
+                byte[] keyHash = sha.ComputeHash(Encoding.ASCII.GetBytes(key));
+                byte[] aesKey = new byte[16];
+                Array.Copy(keyHash, aesKey, 16);
+                Aes aes = Aes.Create();
+                aes.Mode = CipherMode.ECB;
+                aes.Key = aesKey;
                 MemoryStream memoryStream = new MemoryStream();
-                ICryptoTransform aesEncryptor = encryptor.CreateEncryptor();
+                ICryptoTransform aesEncryptor = aes.CreateEncryptor();
                 CryptoStream cryptoStream = new CryptoStream(memoryStream, aesEncryptor, CryptoStreamMode.Write);
                 byte[] plainBytes = Encoding.UTF8.GetBytes(data);
                 cryptoStream.Write(plainBytes, 0, plainBytes.Length);
@@ -71,15 +71,15 @@ namespace Utils
             if (string.IsNullOrEmpty(data) == false && string.IsNullOrEmpty(key) == false)
             {
                 SHA256 sha = SHA256.Create();
-                byte[] aesKey = sha.ComputeHash(Encoding.ASCII.GetBytes(key));
-                byte[] aesIV = new byte[16];
-                Array.Copy(aesKey, aesIV, 16);
-                Aes encryptor = Aes.Create();
-                encryptor.Mode = CipherMode.ECB;
-                encryptor.Key = aesIV;
+                byte[] keyHash = sha.ComputeHash(Encoding.ASCII.GetBytes(key));
+                byte[] aesKey = new byte[16];
+                Array.Copy(keyHash, aesKey, 16);
+                Aes aes = Aes.Create();
+                aes.Mode = CipherMode.ECB;
+                aes.Key = aesKey;
                 MemoryStream memoryStream = new MemoryStream();
-                ICryptoTransform aesEncryptor = encryptor.CreateDecryptor();
-                CryptoStream cryptoStream = new CryptoStream(memoryStream, aesEncryptor, CryptoStreamMode.Write);
+                ICryptoTransform aesDecryptor = aes.CreateDecryptor();
+                CryptoStream cryptoStream = new CryptoStream(memoryStream, aesDecryptor, CryptoStreamMode.Write);
                 string plainText = String.Empty;
                 try
                 {
