@@ -89,7 +89,7 @@ public class Bar : SerializedMonoBehaviour
 		}
 		if (cells != 0)
 		{
-			fill_cell = 1f/(float)cells;
+			fill_cell = 1f/cells;
 		}
 	}
 		
@@ -149,7 +149,7 @@ public class Bar : SerializedMonoBehaviour
 	{
 		if (cells != 0)
 		{
-			fill_cell = 1f/(float)cells;
+			fill_cell = 1f/cells;
 		}
 		if (fill_cell != 0)
 		{

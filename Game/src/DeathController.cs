@@ -13,7 +13,7 @@ public class DeathController : StateMachineBehaviour
         Destroy(particleDeath, 5);
 
         var helmAndWeapons = Instantiate(animator.GetComponentInParent<Bot>().prefabHelmAndWeapons, animator.gameObject.transform);
-        helmAndWeapons.transform.localPosition = Vector3.zero + Vector3.up * 2;
+        helmAndWeapons.transform.localPosition = Vector3.up * 2;
         helmAndWeapons.transform.parent = null;
         Destroy(helmAndWeapons, 5);
 

@@ -51,8 +51,7 @@ public class GameController : MonoBehaviour {
 
 		// Adds 50 to the saved currency and reloads scene 0; the argument is ignored.
 		GameEvents.OnAddMoney += addMoney = (obj) => {
-			int num = 50 + PlayerPrefs.GetInt("currency");
-			PlayerPrefs.SetInt("currency", num);
+			PlayerPrefs.SetInt("currency", 50 + PlayerPrefs.GetInt("currency"));
 			Application.LoadLevel(0);
 		};
 
@@ -140,8 +139,7 @@ public class GameController : MonoBehaviour {
 
 			// Saved before the fields below read currency, so the shown total includes this
 			// match's earnings.
-			int num = subCurrency + PlayerPrefs.GetInt("currency");
-			PlayerPrefs.SetInt("currency", num);
+			PlayerPrefs.SetInt("currency", subCurrency + PlayerPrefs.GetInt("currency"));
 
 			PopupManager.current_info_popup.additional_fields["money"].text = PlayerPrefs.GetInt("currency").ToString();
 			PopupManager.current_info_popup.additional_fields["ration"].text = PlayerPrefs.GetInt("ration").ToString();
@@ -173,8 +171,7 @@ public class GameController : MonoBehaviour {
 			PlayerPrefs.SetInt("Wave", 0);
 			Time.timeScale = 0f;
 
-			int num = subCurrency + PlayerPrefs.GetInt("currency") + 104;
-			PlayerPrefs.SetInt("currency", num);
+			PlayerPrefs.SetInt("currency", subCurrency + PlayerPrefs.GetInt("currency") + 104);
 			
 			PopupManager.current_info_popup.additional_fields["money"].text = PlayerPrefs.GetInt("currency").ToString();
 			PopupManager.current_info_popup.additional_fields["ration"].text = PlayerPrefs.GetInt("ration").ToString();
@@ -191,8 +188,7 @@ public class GameController : MonoBehaviour {
 	{
 		PlayerPrefs.SetInt("IsRestart", 1);
 
-		int num = subCurrency + PlayerPrefs.GetInt("currency");
-		PlayerPrefs.SetInt("currency", num);
+		PlayerPrefs.SetInt("currency", subCurrency + PlayerPrefs.GetInt("currency"));
 
 		PlayerPrefs.SetInt("Wave", 24);
 
@@ -202,8 +198,7 @@ public class GameController : MonoBehaviour {
 	{
 		PlayerPrefs.SetInt("IsRestart", 0);
 
-		int num = subCurrency + PlayerPrefs.GetInt("currency");
-		PlayerPrefs.SetInt("currency", num);
+		PlayerPrefs.SetInt("currency", subCurrency + PlayerPrefs.GetInt("currency"));
 
 		Application.LoadLevel(1);
 	}

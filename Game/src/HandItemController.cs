@@ -80,7 +80,7 @@ public class HandItemController : SerializedMonoBehaviour {
     void InitBars() {
         var stam = Mathf.Clamp01(stamina / staminaMax);
         var hp = Mathf.Clamp01(health / healthMax);
-        var arm = armourMax > 0 ? Mathf.Clamp01((float)armour / armourMax) : 0;
+        var arm = armourMax > 0 ? Mathf.Clamp01(armour / armourMax) : 0;
         staminaRect.sizeDelta = new Vector2(stam * maxlengthStamina, staminaRect.rect.height);
         hpRect.sizeDelta = new Vector2(hp * maxlengthHP, hpRect.rect.height);
         armourRect.sizeDelta = new Vector2(arm * maxlengthArmour, armourRect.rect.height);
@@ -93,10 +93,9 @@ public class HandItemController : SerializedMonoBehaviour {
     /// throws.
     /// </summary>
     void InitWeapon() {
-        bool is1h = true;
         // Defaults to the dagger loadout on first launch.
         if (!PlayerPrefs.HasKey("Weapon")) PlayerPrefs.SetString("Weapon", "1hRDagger");
-        hasShield = PlayerPrefs.GetString("Weapon").Contains("Shield") == is1h;
+        hasShield = PlayerPrefs.GetString("Weapon").Contains("Shield");
         // Each armour level adds 25, e.g. level 2 gives 50; level 0 leaves armourMax at 0.
         armour = PlayerPrefs.GetInt("currentArmour") * 25;
         armourMax = armour;
@@ -300,7 +299,7 @@ public class HandItemController : SerializedMonoBehaviour {
             try {
                 DOTween.Kill(transform.parent);
                 var targPos = BotController.Instance.bots[idTarget].transform.position;
-                transform.parent.DOLookAt(new Vector3(targPos.x, targPos.y, targPos.z), 1f, AxisConstraint.Y);
+                transform.parent.DOLookAt(targPos, 1f, AxisConstraint.Y);
             }
             catch (System.Exception) {
             }
@@ -324,8 +323,7 @@ public class HandItemController : SerializedMonoBehaviour {
                 canChangeCam = false;
                 isTweeningCam = true;
                 // Mathf.Sign returns 1 for zero, so no input still steps forward.
-                int temp = (int)Mathf.Sign(rgp.mouseLook.xRot);
-                idTarget += temp;
+                idTarget += (int)Mathf.Sign(rgp.mouseLook.xRot);
                 if (idTarget > BotController.Instance.bots.Count-1) {
                     idTarget = 0;
                 }
@@ -335,7 +333,7 @@ public class HandItemController : SerializedMonoBehaviour {
                 DOTween.Kill(transform.parent);
                 var targPos = BotController.Instance.bots[idTarget].transform.position;
                 // isTweeningCam clears when the turn ends, letting LateUpdate resume tracking.
-                transform.parent.DOLookAt(new Vector3(targPos.x, targPos.y, targPos.z), 1f, AxisConstraint.Y).OnComplete(() => isTweeningCam = false);
+                transform.parent.DOLookAt(targPos, 1f, AxisConstraint.Y).OnComplete(() => isTweeningCam = false);
             }
         }
     }

@@ -48,7 +48,7 @@ public class HitZone : SerializedMonoBehaviour {
         meleePoints.transform.localPosition = Vector3.zero;
         meleePoints.name = "MeleePoints";
 
-        HitZoneDummy dummy = new HitZoneDummy();
+        HitZoneDummy dummy;
         for (int i=0; i<meleeNum; i++) {
             var point = new GameObject();
             point.transform.parent = meleePoints.transform;

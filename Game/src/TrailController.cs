@@ -26,8 +26,8 @@ public class TrailController : StateMachineBehaviour
                     needToSwitchOff = true;
                     // Crit damage is truncated to int; for example, base 15 with critMult 1.5
                     // gives 22.
-                    HandItemController.Instance.currentWeapons[i].damageLight = (int)((float)HandItemController.Instance.currentWeapons[i].baseDamageLight * HandItemController.Instance.critMult);
-                    HandItemController.Instance.currentWeapons[i].damageHard = (int)((float)HandItemController.Instance.currentWeapons[i].baseDamageHard * HandItemController.Instance.critMult);
+                    HandItemController.Instance.currentWeapons[i].damageLight = (int)(HandItemController.Instance.currentWeapons[i].baseDamageLight * HandItemController.Instance.critMult);
+                    HandItemController.Instance.currentWeapons[i].damageHard = (int)(HandItemController.Instance.currentWeapons[i].baseDamageHard * HandItemController.Instance.critMult);
                     HandItemController.Instance.currentWeapons[i].ActivateTrail(true);
                 }
             }
