@@ -11,21 +11,21 @@ namespace UIHelpers
         public GameObject[] menu;
         public GameObject btn1;
         public GameObject btn2;
-        bool b;
+        bool isMenuOpen;
 
         void Update()
         {
             // Reset every frame so the buttons hide again once all panels close.
-            b = false;
-            foreach (GameObject _o in menu)
+            isMenuOpen = false;
+            foreach (GameObject panel in menu)
             {
-                if (_o != null && _o.activeSelf)
+                if (panel != null && panel.activeSelf)
                 {
-                    b = true;
+                    isMenuOpen = true;
                 }
             }
 
-            if (b)
+            if (isMenuOpen)
             {
                 // SetActive runs only when the state actually changes.
                 if (btn1 != null && !btn1.activeSelf)
